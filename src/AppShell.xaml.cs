@@ -1,0 +1,9 @@
+namespace M_UgariticAlphabet;
+
+public partial class AppShell : Shell
+{
+    public AppShell()
+    {
+        InitializeComponent();
+    }
+}
