@@ -25,6 +25,7 @@ public partial class P_Writing : ContentPage
         // Appearing fires every time the page is shown, so keys and the template are built only on
         // the first appearance.
         if (BindingContext != null) { return; }
+        App._alphabet ??= await MStrorage.GetEmbeddedXML<List<Sign>>("signs.xml");
 
         // The keyPos values continue after the alphabet, so these keys sort after the letters.
         List<Sign> specialKeys = new()
