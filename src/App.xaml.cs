@@ -67,17 +67,14 @@ public partial class App : Application
             {
                 var sprache = System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
                 sprache = (new List<string>() { "ar", "en", "de" }).Contains(sprache) ? sprache : "en";
-                // The default keyboard here is "mu", unlike "ug" in the constructor, so which
-                // default applies depends on whether settings were missing at startup or at
-                // resume.
-                _mySettings = new AppSettings() { sprache = sprache, firstStart = true, keyboard = "mu", startPage = "Welcome" };
+                _mySettings = new AppSettings() { sprache = sprache, firstStart = true, keyboard = "ug", startPage = "Welcome" };
             }
             else
             {
                 _mySettings = JsonSerializer.Deserialize<AppSettings>(Preferences.Default.Get("mySettings", ""));
                 if (string.IsNullOrEmpty(_mySettings.keyboard))
                 {
-                    _mySettings.keyboard = "mu";
+                    _mySettings.keyboard = "ug";
                 }
             }
         }

@@ -178,8 +178,8 @@ public partial class P_Writing : ContentPage
                 if (App._mySettings.keyboard == "ug")
                 {
                     // On the Ugaritic keyboard, the transliteration depends on the app language
-                    // rather than the keyboard.
-                    if (App._mySettings.sprache == "en") { _lateinText += "["+sign.ar+"]"; }
+                    // rather than the keyboard: Arabic gets the Arabic letter, every other language the Latin one.
+                    if (App._mySettings.sprache == "ar") { _lateinText += "["+sign.ar+"]"; }
                     else { _lateinText += "[" + sign.lt + "]"; }
                 }
                 else {
