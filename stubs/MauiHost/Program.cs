@@ -98,14 +98,19 @@ public class Device
 		output.WriteLine($"== {Page.Title}");
 		foreach (var label in Page.GetVisualTreeDescendants().OfType<Label>()) { output.WriteLine(label.Text); }
 		var tappables = Tappables();
-		output.WriteLine(string.Join("  ", tappables.Select((t, i) => $"[{i + 1}] {t.Text}")));
+		output.WriteLine(Numbered(tappables.Select(t => t.Text)));
 	}
+
+	private static string Numbered(IEnumerable<string> texts) => string.Join("  ", texts.Select((text, i) => $"[{i + 1}] {text}"));
+
+	// The item with this number or text.
+	private static T Pick<T>(List<T> items, string line, Func<T, string> text) =>
+		int.TryParse(line, out var number) && number > 0 && number <= items.Count ? items[number - 1] : items.FirstOrDefault(item => text(item) == line);
 
 	// Taps the key, toolbar item or tab with this text or number.
 	public void Tap(string line)
 	{
-		var tappables = Tappables();
-		var found = int.TryParse(line, out var number) && number > 0 && number <= tappables.Count ? tappables[number - 1] : tappables.FirstOrDefault(t => t.Text == line);
+		var found = Pick(Tappables(), line, t => t.Text);
 		if (found.Tap == null) { output.WriteLine($"no key {line}"); }
 		else { found.Tap(); }
 		Show();
@@ -120,9 +125,8 @@ public class Device
 	private Task<string> ActionSheet(Page page, ActionSheetArguments sheet)
 	{
 		var buttons = sheet.Buttons.Append(sheet.Cancel).ToList();
-		output.WriteLine($"?? {sheet.Title}: " + string.Join("  ", buttons.Select((b, i) => $"[{i + 1}] {b}")));
-		var line = input.ReadLine();
-		return Task.FromResult(int.TryParse(line, out var number) && number > 0 && number <= buttons.Count ? buttons[number - 1] : buttons.Contains(line) ? line : sheet.Cancel);
+		output.WriteLine($"?? {sheet.Title}: {Numbered(buttons)}");
+		return Task.FromResult(Pick(buttons, input.ReadLine(), b => b) ?? sheet.Cancel);
 	}
 
 	// The services of the platform: MAUI's AlertManager asks them for the alert and action sheet.
