@@ -42,8 +42,9 @@ public class Device
 	public static Device Start(string dataFolder, TextReader input, TextWriter output)
 	{
 		Directory.CreateDirectory(dataFolder);
-		DispatcherProvider.SetCurrent(new Platform());
-		DependencyService.RegisterSingleton<IFontNamedSizeService>(new Platform());
+		var platform = new Platform();
+		DispatcherProvider.SetCurrent(platform);
+		DependencyService.RegisterSingleton<IFontNamedSizeService>(platform);
 		SetDefault(typeof(Preferences), "SetDefault", new FilePreferences(Path.Combine(dataFolder, "preferences.json")));
 		SetDefault(typeof(FileSystem), "SetCurrent", new DataFileSystem(dataFolder));
 		SetDefault(typeof(Clipboard), "SetDefault", new MemoryClipboard());
