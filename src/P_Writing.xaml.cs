@@ -68,9 +68,9 @@ public partial class P_Writing : ContentPage
             buttons           :[App.GetResxText("storageDataAppend"), App.GetResxText("storageDataRead"), " ", App.GetResxText("storageDataWrite")]);
 
         // The action is chosen by the first character of the localized label, so the resource
-        // texts must begin with these arrows. Cancel or the blank entry matches no case and does
-        // nothing.
-        switch (option[0])
+        // texts must begin with these arrows. Cancel, the blank entry or a dismissed sheet (null)
+        // matches no case and does nothing.
+        switch (option?[0])
         {
             case '↬':
                 ReadAndDisplay(file, "append");
@@ -164,9 +164,9 @@ public partial class P_Writing : ContentPage
                     break;
                 }
                 // Two chars are one sign, so this removes exactly one letter, and the next line
-                // removes its bracket group.
+                // removes its bracket group; a pasted or read transliteration without one stays.
                 Lbl_input.Text = _oldCharText = _oldCharText.Remove(_oldCharText.Length -2, 2);
-                Lbl_latein.Text = _lateinText = _lateinText.Remove(_lateinText.LastIndexOf("["));
+                if (_lateinText.Contains('[')) { Lbl_latein.Text = _lateinText = _lateinText.Remove(_lateinText.LastIndexOf("[")); }
             break;
             case "❌":               // clear all    ------------------------
                 bool x = await DisplayAlert(App.GetResxText("warning"), App.GetResxText("realyDelete"), App.GetResxText("ok"), App.GetResxText("no"));

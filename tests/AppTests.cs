@@ -68,6 +68,10 @@ public class AppTests
 		Tap("⌫", "⌫");
 		Assert.Equal("", Label("Lbl_input"));
 		Assert.Contains("There is no sign to delete.", output.ToString());
+		Clipboard.SetTextAsync("𐎀𐎁\n\nab");
+		Tap("⎘", "⌫");
+		Assert.Equal("𐎀", Label("Lbl_input"));
+		Assert.Equal("ab", Label("Lbl_latein"));
 	}
 
 	[Fact]
@@ -124,13 +128,13 @@ public class AppTests
 	}
 
 	[Fact]
-	public void FileReadSaysNoDataWithoutAStoredTextAndLoadsNothingOfOnePart()
+	public void FileReadSaysNoDataWithoutAStoredTextAndLoadsNothingOfOnePartOrOnADismissedSheet()
 	{
-		Start("↪ read in place of this text\n\n↪ read in place of this text\n");
+		Start("↪ read in place of this text\n\n↪ read in place of this text\n\n");
 		Tap("File");
 		Assert.Contains("No text.", output.ToString());
 		File.WriteAllText(Path.Combine(dataFolder, "padData.jsn"), "\"𐎀\"");
-		Tap("𐎁", "File");
+		Tap("𐎁", "File", "File");
 		Assert.Equal("𐎁", Label("Lbl_input"));
 	}
 

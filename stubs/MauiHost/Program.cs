@@ -19,6 +19,7 @@ public class Device
 	private readonly TextWriter output;
 	private readonly IServiceProvider services;
 	private IWindow window;
+	private Platform platform;
 
 	public static void Main(string[] args)
 	{
@@ -44,6 +45,7 @@ public class Device
 		Directory.CreateDirectory(dataFolder);
 		var platform = new Platform();
 		DispatcherProvider.SetCurrent(platform);
+		SynchronizationContext.SetSynchronizationContext(platform);
 		DependencyService.RegisterSingleton<IFontNamedSizeService>(platform);
 		SetDefault(typeof(Preferences), "SetDefault", new FilePreferences(Path.Combine(dataFolder, "preferences.json")));
 		SetDefault(typeof(FileSystem), "SetCurrent", new DataFileSystem(dataFolder));
@@ -51,7 +53,7 @@ public class Device
 		SetDefault(typeof(Share), "SetDefault", new ConsoleShare(output));
 
 		var services = MauiProgram.CreateMauiApp().Services;
-		var device = new Device(services, input, output);
+		var device = new Device(services, input, output) { platform = platform };
 		device.window = services.GetRequiredService<IApplication>().CreateWindow(null);
 		device.Attach((Element)device.window);
 		device.Show();
@@ -114,6 +116,7 @@ public class Device
 		var found = Pick(Tappables(), line, t => t.Text);
 		if (found.Tap == null) { output.WriteLine($"no key {line}"); }
 		else { found.Tap(); }
+		platform.RunPosted();
 		Show();
 	}
 
@@ -127,7 +130,8 @@ public class Device
 	{
 		var buttons = sheet.Buttons.Append(sheet.Cancel).ToList();
 		output.WriteLine($"?? {sheet.Title}: {Numbered(buttons)}");
-		return Task.FromResult(Pick(buttons, input.ReadLine(), b => b) ?? sheet.Cancel);
+		// An empty line dismisses the sheet, as a tap beside it does on the phone.
+		return Task.FromResult(input.ReadLine() is { Length: > 0 } line ? Pick(buttons, line, b => b) ?? sheet.Cancel : null);
 	}
 
 	// The services of the platform: MAUI's AlertManager asks them for the alert and action sheet.
@@ -153,9 +157,13 @@ public class Device
 		protected override object CreatePlatformView() => new();
 	}
 
-	// Runs work at once, on the calling thread, and names font sizes.
-	private class Platform : IDispatcher, IDispatcherProvider, IFontNamedSizeService
+	// Runs work at once, on the calling thread, and names font sizes. As the phone's main thread, it
+	// keeps what is posted to it, such as the crash of an async event handler, and runs it after the tap.
+	private class Platform : SynchronizationContext, IDispatcher, IDispatcherProvider, IFontNamedSizeService
 	{
+		private readonly Queue<(SendOrPostCallback Work, object State)> posted = new();
+		public override void Post(SendOrPostCallback d, object state) => posted.Enqueue((d, state));
+		public void RunPosted() { while (posted.TryDequeue(out var item)) { item.Work(item.State); } }
 		public bool IsDispatchRequired => false;
 		public bool Dispatch(Action action) { action(); return true; }
 		public bool DispatchDelayed(TimeSpan delay, Action action) { action(); return true; }
