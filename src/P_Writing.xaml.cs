@@ -125,7 +125,7 @@ public partial class P_Writing : ContentPage
     private async void Btn_help_Clicked(object sender, EventArgs e)
     {
         // The ClassId of the toolbar item picks the help page index.
-        P_Help._idx = Convert.ToInt32((sender as ToolbarItem).ClassId.ToString());
+        P_Help._idx = Convert.ToInt32((sender as ToolbarItem).ClassId);
         await Shell.Current.GoToAsync("///Help");
     }
 
