@@ -169,8 +169,7 @@ public partial class P_Writing : ContentPage
                 if (_lateinText.Contains('[')) { Lbl_latein.Text = _lateinText = _lateinText.Remove(_lateinText.LastIndexOf("[")); }
             break;
             case "❌":               // clear all    ------------------------
-                bool x = await DisplayAlert(App.GetResxText("warning"), App.GetResxText("realyDelete"), App.GetResxText("ok"), App.GetResxText("no"));
-                if (!x) { break; }
+                if (!await DisplayAlert(App.GetResxText("warning"), App.GetResxText("realyDelete"), App.GetResxText("ok"), App.GetResxText("no"))) { break; }
                 _oldCharText = Lbl_input.Text = _lateinText = Lbl_latein.Text = "";
             break;
             default:                // characters    ------------------------
